@@ -23,7 +23,7 @@ public class Enemy : MonoBehaviour {
     }
 
     void Start () {
-		
+		player = Player.playerOne;
 	}
 
 	void Update () {
