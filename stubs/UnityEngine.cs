@@ -234,6 +234,9 @@ namespace UnityEngine
             Input.joystickNames.Clear();
             Application.quitRequested = false;
             SystemInfo.supportsImageEffects = true;
+            Screen.SetResolution(1280, 720, false);
+            QualitySettings.SetQualityLevel(3);
+            QualitySettings.vSyncCount = 1;
             XInputDotNetPure.GamePad.Reset();
             SceneManagement.SceneManager.Reset();
         }
