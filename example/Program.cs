@@ -102,7 +102,10 @@ public static class Program
         {
             string extra = go.GetComponent<Text>() is Text t && t.text != "" ? " \"" + t.text.Replace("\n", " | ") + "\"" : "";
             if (go.GetComponent<Slider>() is Slider s) extra += " value " + s.value.ToString("F1", CultureInfo.InvariantCulture);
+            if (go.GetComponent<AudioSource>() is AudioSource a && a.isPlaying) extra += " playing " + a.clip?.name;
             Console.WriteLine("  " + go.name + " " + go.transform.position + extra);
         }
+        for (int i = 0; i < 4; i++)
+            if (GamePad.vibration[i, 0] + GamePad.vibration[i, 1] > 0) Console.WriteLine("  pad " + (i + 1) + " rumbles " + GamePad.vibration[i, 0] + " " + GamePad.vibration[i, 1]);
     }
 }
