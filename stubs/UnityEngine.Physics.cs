@@ -116,7 +116,6 @@ namespace UnityEngine
         public Shader shader;
         public Color color = Color.white;
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
     }
 
     public class Renderer : Component
@@ -167,7 +166,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0;
     }
 

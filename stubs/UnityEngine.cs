@@ -24,7 +24,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object x ? this == x : o == null && !this;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name;
         internal Object Copy() => (Object)MemberwiseClone();
 
         public static void Destroy(Object obj, float t = 0) => Engine.doomed.Add((obj, Time.time + t));
@@ -151,7 +150,6 @@ namespace UnityEngine
             }
         }
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public Vector3 position
@@ -167,7 +165,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public void LookAt(Vector3 target, Vector3 worldUp)
         {
@@ -189,7 +186,7 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<Routine> routines = new List<Routine>();
         internal static bool loading;
-        public static int frameCount;
+        static int frameCount;
 
         public static void Frame(float dt)
         {
@@ -369,7 +366,7 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
     }
 
-    public class UnityException : Exception { public UnityException(string message) : base(message) { } }
+    public class UnityException : Exception { }
 
     public static class Time
     {
