@@ -8,6 +8,8 @@ public class EnemySpawn : MonoBehaviour {
     public GameObject enemyTemplate;
 
 	void Start () {
+        // The list is static and outlives a scene load, so a new level starts it empty.
+        Enemy.allEnemies.Clear();
         timer = 0;
         timerTarget = 2;
 	}

@@ -17,7 +17,6 @@ static class Game
     public static void Load(string scene, int pads = 0, int players = 4)
     {
         Engine.Reset();
-        Enemy.allEnemies.Clear();
         PlayerPrefs.SetInt("playernum", players);
         for (int n = 1; n <= pads; n++) Pad(n).IsConnected = true;
         Scenes.Register();

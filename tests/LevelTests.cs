@@ -143,6 +143,11 @@ public class LevelTests
         Assert.True(first);
         Game.Run(0.2f);
         Assert.True(first == null);
+
+        // A reloaded level spawns again from none.
+        SceneManager.LoadScene(Scenes.LevelName);
+        Game.Run(2.2f);
+        Assert.Single(Enemy.allEnemies);
     }
 
     [Fact]
