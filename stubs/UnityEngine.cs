@@ -34,7 +34,7 @@ namespace UnityEngine
             GameObject go = Engine.Clone((GameObject)(Object)original, null);
             go.transform.position = position;
             go.transform.rotation = rotation;
-            if (go.activeInHierarchy && !go.IsAsset) Engine.AwakeTree(go);
+            if (go.InScene) Engine.AwakeTree(go);
             return (T)(Object)go;
         }
 
@@ -63,6 +63,8 @@ namespace UnityEngine
         public static GameObject Prefab(string name) => new GameObject(name) { asset = true };
 
         internal bool IsAsset => transform.root.gameObject.asset;
+        /// <summary>Active and part of the scene, not an asset.</summary>
+        internal bool InScene => activeInHierarchy && !IsAsset;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -72,7 +74,7 @@ namespace UnityEngine
             List<Behaviour> live = Engine.Behaviours(this).Where(b => b.Live).ToList();
             active = value;
             if (!value) live.ForEach(b => Engine.Disable(b, true));
-            else if (activeInHierarchy && !IsAsset && !Engine.loading) Engine.AwakeTree(this);
+            else if (InScene && !Engine.loading) Engine.AwakeTree(this);
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
@@ -92,7 +94,7 @@ namespace UnityEngine
             foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
                 if (f.FieldType == typeof(string) && f.GetValue(c) == null) f.SetValue(c, "");
             components.Add(c);
-            if (!Engine.loading && activeInHierarchy && !IsAsset) Engine.Awake(c);
+            if (InScene && !Engine.loading) Engine.Awake(c);
             return c;
         }
 
@@ -113,7 +115,7 @@ namespace UnityEngine
     {
         bool isEnabled = true;
         internal bool started;
-        internal bool Live => isEnabled && awoken && !destroyed && gameObject.activeInHierarchy && !gameObject.IsAsset;
+        internal bool Live => isEnabled && awoken && !destroyed && gameObject.InScene;
         public bool enabled
         {
             get => isEnabled;
@@ -238,7 +240,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
         }
 
-        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => g.activeInHierarchy && !g.IsAsset).ToList();
+        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => g.InScene).ToList();
         static List<Behaviour> LiveBehaviours() => objects.SelectMany(g => g.components).OfType<Behaviour>().Where(b => b.Live).ToList();
         internal static IEnumerable<Behaviour> Behaviours(GameObject go) =>
             go.components.OfType<Behaviour>().Concat(go.transform.children.SelectMany(c => Behaviours(c.gameObject)));
