@@ -76,7 +76,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int buildIndex;
-        public bool IsValid() => name != null;
     }
 
     /// <summary>The host registers each scene with the method that builds its objects.</summary>
@@ -93,8 +92,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => active;
-        /// <summary>Finds loaded scenes only.</summary>
-        public static Scene GetSceneByName(string name) => active.name == name ? active : default;
+        internal static bool InBuild(string name) => scenes.Exists(s => s.scene.name == name);
         public static void LoadScene(string name) => Queue(scenes.FindIndex(s => s.scene.name == name), name, null);
         public static void LoadScene(int buildIndex) => Queue(scenes.FindIndex(s => s.scene.buildIndex == buildIndex), buildIndex.ToString(), null);
         public static AsyncOperation LoadSceneAsync(string name)

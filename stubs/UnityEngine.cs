@@ -386,6 +386,7 @@ namespace UnityEngine
         /// <summary>Set by Quit; the host ends when it reads it.</summary>
         public static bool quitRequested;
         public static void Quit() => quitRequested = true;
+        public static bool CanStreamedLevelBeLoaded(string levelName) => SceneManagement.SceneManager.InBuild(levelName);
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, Assembly.GetEntryAssembly().GetName().Name + "_Data");
     }
 

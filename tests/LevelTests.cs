@@ -257,7 +257,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void RainbowModeCyclesTheMaterialsHueAndASecondCallQuits()
+    public void RainbowModeCyclesTheMaterialsHueAndASecondCallOnlySaysSo()
     {
         Game.Load(Scenes.LevelName);
         IxreLor.Console.ConsoleManager c = Game.Console;
@@ -270,6 +270,6 @@ public class LevelTests
         Color col = c.iam[0].color;
         Assert.Equal((0.5, 1.0, 0.0, 1.0), (Math.Round(col.r, 2), Math.Round(col.g, 2), Math.Round(col.b, 2), Math.Round(col.a, 2)));
         Assert.Contains("Rainbow Mode is already Active!", Game.Type("rainbowmode"));
-        Assert.True(Application.quitRequested);
+        Assert.False(Application.quitRequested);
     }
 }

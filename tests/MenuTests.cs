@@ -189,7 +189,7 @@ public class MenuTests
         Assert.Equal(2, c.cc.movementKey);
         Assert.Equal("\nArgument 1: Specified a non-integer character!", Game.Type("ccnav x"));
         Assert.Equal("\n>Missing parameter levelname! Usage: loadlevel levelname", Game.Type("ll"));
-        Assert.Equal("\n>Failed to load scene: Scene does not exist.", Game.Type("loadlevel level"));
+        Assert.Equal("\n>Failed to load scene: Scene does not exist.", Game.Type("loadlevel nowhere"));
         Assert.Equal("\n>Command Not Found!", Game.Type("jump"));
         Game.Type("clear");
         Assert.Equal("\nWelcome to the Console.\nFor Help, type Help or ?.", c.message.text);
@@ -217,8 +217,9 @@ public class MenuTests
         Game.Load(Scenes.MenuName);
         IxreLor.Console.ConsoleManager c = Game.Console;
         Game.Press(KeyCode.BackQuote);
-        Game.Type("ll menu");
+        Game.Type("ll level");
         Assert.True(c == null);
+        Assert.Equal(Scenes.LevelName, SceneManager.GetActiveScene().name);
         c = Game.Console;
         Game.Press(KeyCode.BackQuote);
         Game.Type("reload");

@@ -59,6 +59,14 @@ namespace IxreLor.Console {
                         iam[i].color = HSBColor.ToColor(h);
                     }
                 }
+
+                for (int i = 0; i < iac.Count; i++)
+                {
+                    if (iac[i])
+                    {
+                        iac[i].color = HSBColor.ToColor(h);
+                    }
+                }
             }
 
             // Pressing Y on a pad deactivates every other player and spawns a gib in their place.
@@ -313,7 +321,6 @@ namespace IxreLor.Console {
                 else
                 {
                     message.text += "\nRainbow Mode is already Active!";
-                    Application.Quit();
                 }
                 EndParse();
                 return;
@@ -409,7 +416,7 @@ namespace IxreLor.Console {
                     return;
                 }
 
-                if (!SceneManager.GetSceneByName(commandparams[1]).IsValid())
+                if (!UnityEngine.Application.CanStreamedLevelBeLoaded(commandparams[1]))
                 {
                     message.text += "\n>Failed to load scene: Scene does not exist.";
                     EndParse();
