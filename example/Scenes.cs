@@ -103,11 +103,7 @@ public static class Scenes
 
         om.res = Add<Dropdown>("Resolution", groups[2]);
         om.quality = Add<Dropdown>("Quality", groups[2]);
-        foreach (Dropdown d in new[] { om.res, om.quality })
-        {
-            d.captionText = Add<Text>(d.name + "Caption", d.transform);
-            d.itemText = Add<Text>(d.name + "Item", d.transform);
-        }
+        foreach (Dropdown d in new[] { om.res, om.quality }) d.captionText = Add<Text>(d.name + "Caption", d.transform);
         om.fullscreen = Add<Toggle>("Fullscreen", groups[2]);
         om.vsync = Add<Toggle>("VSync", groups[2]);
         om.vsync.isOn = true;

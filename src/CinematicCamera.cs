@@ -12,7 +12,7 @@ public class CinematicCamera : MonoBehaviour {
     [Header("Core")]
     public int movementKey;
     bool exiting;
-    int oldKey;
+    Queue<int> oldKeys = new Queue<int>();
     public float globalMovementSpeed = 2;
     public EventSystem es;
     public GameObject selected;
@@ -48,7 +48,12 @@ public class CinematicCamera : MonoBehaviour {
 
     void DisableCanvas()
     {
-        menuObjects[oldKey].transform.parent.parent.gameObject.SetActive(false);
+        // Each call hides the menu that its SetKey left, unless that menu is shown again.
+        int oldKey = oldKeys.Dequeue();
+        if (oldKey != movementKey)
+        {
+            menuObjects[oldKey].transform.parent.parent.gameObject.SetActive(false);
+        }
     }
 
     IEnumerator AddButtonObject(Button b, Vector2 settings)
@@ -105,11 +110,11 @@ public class CinematicCamera : MonoBehaviour {
 
     public void SetKey(Vector2 newValue)
     {
-        // The current key is saved before being overwritten, so DisableCanvas hides the previous
-        // menu two seconds later.
-        oldKey = movementKey;
         es.firstSelectedGameObject = menuObjects[(int)newValue.x].gameObject;
         menuObjects[(int)newValue.x].transform.parent.parent.gameObject.SetActive(true);
+        // The current key is queued with its call before being overwritten, so DisableCanvas hides
+        // the previous menu two seconds later, even after several keys within those two seconds.
+        oldKeys.Enqueue(movementKey);
         Invoke("DisableCanvas", 2);
         movementKey = (int)newValue.x;
         // A speed of 0 keeps the current speed.
@@ -125,8 +130,8 @@ public class CinematicCamera : MonoBehaviour {
 
     GameObject KeyFrameToButton()
     {
-        // Viewpoints 0 to 3 select the parent of a fixed menu button. Any other key gets a newly
-        // created empty GameObject.
+        // Viewpoints 0 to 3 select the parent of a fixed menu button. Any other key selects
+        // nothing.
         switch (movementKey)
         {
             case 0:
@@ -138,7 +143,7 @@ public class CinematicCamera : MonoBehaviour {
             case 3:
                 return menuB[5].transform.parent.gameObject;
             default:
-                return new GameObject();
+                return null;
         }
     }
 

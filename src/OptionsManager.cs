@@ -64,9 +64,6 @@ public class OptionsManager : MonoBehaviour {
 		OLD_resolution = new Vector2(Screen.height, Screen.width);
 		OLD_verticalSync = QualitySettings.vSyncCount;
 
-		res.itemText.text = Screen.width + "x" + Screen.height;
-		quality.itemText.text = QualitySettings.names[QualitySettings.GetQualityLevel()];
-
 		Resolution[] resolutions = Screen.resolutions;
 
 		// Runs only on the first launch: sets the flag, then switches to the last entry of
@@ -85,6 +82,9 @@ public class OptionsManager : MonoBehaviour {
 		}
 		
 		res.AddOptions(options);
+		// The dropdowns show the current resolution and quality, so applying them unchanged keeps
+		// both.
+		res.value = options.FindIndex(o => o.text == Screen.width + "x" + Screen.height);
 		options.Clear();
 		
 		for (int i = 0; i < QualitySettings.names.Length; i++)
@@ -93,12 +93,14 @@ public class OptionsManager : MonoBehaviour {
 		}
 
 		quality.AddOptions(options);
+		quality.value = QualitySettings.GetQualityLevel();
 	}
 
 	public void RestoreOldSettings()
 	{
-		QualitySettings.names[QualitySettings.GetQualityLevel()] = OLD_qualitysetting;
-		Screen.SetResolution((int)resolution.x,(int)resolution.y, fullscreen.isOn);
+		QualitySettings.SetQualityLevel(Array.IndexOf(QualitySettings.names, OLD_qualitysetting));
+		// OLD_resolution is (height, width).
+		Screen.SetResolution((int)OLD_resolution.y,(int)OLD_resolution.x, OLD_fullscreenMode);
 		QualitySettings.vSyncCount = OLD_verticalSync;
 	}
 

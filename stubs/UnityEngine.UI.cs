@@ -42,7 +42,7 @@ namespace UnityEngine.UI
         }
 
         int chosen;
-        public Text captionText, itemText;
+        public Text captionText;
         public List<OptionData> options = new List<OptionData>();
         /// <summary>Choosing an entry shows its text in the caption.</summary>
         public int value

@@ -25,6 +25,18 @@ public class MenuTests
         Assert.False(main.activeSelf);
         Assert.True(Vector3.Distance(cc.transform.position, cc.positions[2]) < 0.5f);
 
+        // The key already shown keeps its panel; two keys within 2 s hide both panels left.
+        GameObject options = Game.Find("OptionsPanel");
+        cc.SetKey(new Vector2(2, 2));
+        Game.Run(2.1f);
+        Assert.True(options.activeSelf);
+        cc.SetKey(new Vector2(1, 2));
+        GameObject players = Game.Find("PlayersPanel");
+        Game.Run(0.5f);
+        cc.SetKey(new Vector2(0, 2));
+        Game.Run(2.1f);
+        Assert.Equal((false, false, true), (options.activeSelf, players.activeSelf, main.activeSelf));
+
         cc.OverrideKey("4|3");
         Assert.Equal(3, cc.globalMovementSpeed);
         Game.Run(1.9f);
@@ -74,6 +86,7 @@ public class MenuTests
         SceneManager.LoadScene(0);
         Game.Run(2 * Game.Frame);
         om = Game.Get<OptionsManager>("OptionsManager");
+        Assert.Equal(("1920x1080", "Good"), (om.res.captionText.text, om.quality.captionText.text));
         om.GoBackCheckSettings();
         Assert.Equal(0, om.cc.movementKey);
 
@@ -87,7 +100,7 @@ public class MenuTests
         Assert.Equal((3, 3f), (om.cc.movementKey, om.cc.globalMovementSpeed));
 
         om.RestoreOldSettings();
-        Assert.Equal(1, QualitySettings.vSyncCount);
+        Assert.Equal((1920, 1080, true, 3, 1), (Screen.width, Screen.height, Screen.fullScreen, QualitySettings.GetQualityLevel(), QualitySettings.vSyncCount));
     }
 
     [Fact]
