@@ -56,7 +56,7 @@ public class PauseMenu : MonoBehaviour
 				{
 					pauseMenu.gameObject.SetActive(true);
 					// Makes controller navigation begin on the Resume button.
-					es.firstSelectedGameObject = resume.gameObject;
+					es.SetSelectedGameObject(resume.gameObject);
 					xbParts[0].color = Color.green;
 					xbParts[1].color = Color.grey;
 					xbParts[2].color = Color.grey;
@@ -78,7 +78,7 @@ public class PauseMenu : MonoBehaviour
 				if (!pauseMenu.activeInHierarchy)
 				{
 					pauseMenu.gameObject.SetActive(true);
-					es.firstSelectedGameObject = resume.gameObject;
+					es.SetSelectedGameObject(resume.gameObject);
 					xbParts[0].color = Color.grey;
 					xbParts[1].color = Color.green;
 					xbParts[2].color = Color.grey;
@@ -98,7 +98,7 @@ public class PauseMenu : MonoBehaviour
 				if (!pauseMenu.activeInHierarchy)
 				{
 					pauseMenu.gameObject.SetActive(true);
-					es.firstSelectedGameObject = resume.gameObject;
+					es.SetSelectedGameObject(resume.gameObject);
 					xbParts[0].color = Color.grey;
 					xbParts[1].color = Color.grey;
 					xbParts[2].color = Color.green;
@@ -118,7 +118,7 @@ public class PauseMenu : MonoBehaviour
 				if (!pauseMenu.activeInHierarchy)
 				{
 					pauseMenu.gameObject.SetActive(true);
-					es.firstSelectedGameObject = resume.gameObject;
+					es.SetSelectedGameObject(resume.gameObject);
 					xbParts[0].color = Color.grey;
 					xbParts[1].color = Color.grey;
 					xbParts[2].color = Color.grey;

@@ -220,6 +220,13 @@ public class Player : MonoBehaviour {
             if (!dead)
             {
                 dead = true;
+                // Update no longer runs for the dead, so the spray is stopped here.
+                if (activeLine)
+                {
+                    Destroy(activeLine);
+                }
+                ps.Stop();
+                fireAudio.enabled = false;
                 AudioSource.PlayClipAtPoint(explodeAudio, transform.position);
                 // Survivors are gathered after this player is marked dead, so a count of one means
                 // that player is the winner.

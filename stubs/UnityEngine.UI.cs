@@ -63,8 +63,8 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         void Awake() => current = this;
-        // With nothing selected, the first selected object takes the selection.
-        void Update() { if (!currentSelectedGameObject) currentSelectedGameObject = firstSelectedGameObject; }
+        // At start, with nothing selected, the first selected object takes the selection.
+        void Start() { if (!currentSelectedGameObject) currentSelectedGameObject = firstSelectedGameObject; }
     }
 }
 
