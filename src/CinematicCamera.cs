@@ -103,8 +103,7 @@ public class CinematicCamera : MonoBehaviour {
     /// </summary>
     public void OverrideKey(string newValue)
     {
-        string[] xAndY = new string[2];
-        xAndY = newValue.Split('|');
+        string[] xAndY = newValue.Split('|');
         SetKey(new Vector2(int.Parse(xAndY[0]), int.Parse(xAndY[1])));
     }
 

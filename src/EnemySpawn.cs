@@ -35,6 +35,6 @@ public class EnemySpawn : MonoBehaviour {
 
     void SpawnEnemy()
     {
-        GameObject newEnemy = Instantiate(enemyTemplate, transform.position, transform.rotation);
+        Instantiate(enemyTemplate, transform.position, transform.rotation);
     }
 }

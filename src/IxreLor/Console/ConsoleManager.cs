@@ -292,7 +292,7 @@ namespace IxreLor.Console {
                 if (!rainbowmode)
                 {
                     List<GameObject> go = new List<GameObject>();
-                    go.AddRange(new List<GameObject>(FindObjectsOfType<GameObject>()));
+                    go.AddRange(FindObjectsOfType<GameObject>());
                     message.text += "\nFound " + go.Count + " Objects to Rainbow.";
                     for (int i = 0; i < go.Count; i++)
                     {
