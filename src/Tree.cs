@@ -4,7 +4,7 @@ using System.Collections;
 public class Tree : MonoBehaviour {
 	
 	Rigidbody rBody;
-	MeshRenderer mat;
+	MeshRenderer meshRenderer;
 	public Material transparent;
 
 	public bool destroyObject = false;
@@ -15,7 +15,7 @@ public class Tree : MonoBehaviour {
 
 		transform.eulerAngles = new Vector3(0, Random.Range(0, 360), 0);
 		
-		mat = GetComponent<MeshRenderer>();
+		meshRenderer = GetComponent<MeshRenderer>();
 
 		StartCoroutine(CheckWater());
 	}
