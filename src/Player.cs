@@ -230,31 +230,31 @@ public class Player : MonoBehaviour {
                 AudioSource.PlayClipAtPoint(explodeAudio, transform.position);
                 // Survivors are gathered after this player is marked dead, so a count of one means
                 // that player is the winner.
-                List<Player> thisPlayers = new List<Player>();
+                List<Player> survivors = new List<Player>();
                 if (playerOne)
                 {
                     if (!playerOne.dead)
-                        thisPlayers.Add(playerOne);
+                        survivors.Add(playerOne);
                 }
                 if (playerTwo)
                 {
                     if (!playerTwo.dead)
-                        thisPlayers.Add(playerTwo);
+                        survivors.Add(playerTwo);
                 }
                 if (playerThree)
                 {
                     if (!playerThree.dead)
-                        thisPlayers.Add(playerThree);
+                        survivors.Add(playerThree);
                 }
                 if (playerFour)
                 {
                     if (!playerFour.dead)
-                        thisPlayers.Add(playerFour);
+                        survivors.Add(playerFour);
                 }
-                print("AP" + thisPlayers.Count);
+                print("AP" + survivors.Count);
                 // A count of zero, such as two players falling together, shows no winner and
                 // schedules no restart.
-                if (thisPlayers.Count == 1)
+                if (survivors.Count == 1)
                 {
                     Renderer[] childRends = GetComponentsInChildren<Renderer>();
                     foreach (Renderer r in childRends)
@@ -264,7 +264,7 @@ public class Player : MonoBehaviour {
                     ammoSlider.gameObject.SetActive(false);
                     GameObject thisSplash = Instantiate(splash, transform.position, Quaternion.identity);
                     Destroy(thisSplash, 3);
-                    thisPlayers[0].winner = true;
+                    survivors[0].winner = true;
                     // The restart is scheduled on the player who fell; its object stays active
                     // (only renderers are hidden), so the Invoke still runs.
                     Invoke("RestartLevel", 3f);
